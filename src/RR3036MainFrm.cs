@@ -377,7 +377,7 @@ namespace RR3036.WinCE
 				fCmdRet = RWDev.ISO14443BRequestNoAFI(readerAddr, 0x01, ATQB, PUPI,  ProInf, ref inventoryLen);
 				if(fCmdRet == 0)
 				{
-					listBox14443BUIDList.Items.Add(ByteArrayToHexString(ATQB));
+					listBox14443BUIDList.Items.Add(ByteArrayToHexString(PUPI));
 				}			
 			}
 			if(!(isStop15693Inventory && isStop14443BGetTag))
