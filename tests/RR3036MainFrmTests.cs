@@ -174,11 +174,7 @@ namespace RR3036.Tests
 		[Fact]
 		public void ScanListsEachUID()
 		{
-			Connect("ISO15693 " + TI + " 4 64\nISO15693 " + Fujitsu + " 8 250\n");
-			Tab(1);
-			Click("btn15693StartScan");
-			Wait(1500);
-			Click("btn15693StopScan");
+			Scan15693();
 			ListBox list = Find<ListBox>("listBoxUIDList");
 			Assert.True(list.Items.Count >= 4);
 			Assert.Equal(TI, list.Items[0]);
@@ -187,6 +183,7 @@ namespace RR3036.Tests
 			Wait(1000);
 			Assert.Equal(count, list.Items.Count);
 			Assert.Equal(new object[] { TI, Fujitsu }, Find<ComboBox>("comboBox15693UIDList").Items.Cast<object>().ToArray());
+			Tab(1);
 			Click("btnClean15693UID");
 			Assert.Equal(0, list.Items.Count);
 		}
