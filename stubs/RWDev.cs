@@ -123,6 +123,12 @@ namespace Rdpk
 			return block < 128 ? block / 4 : 32 + (block - 128) / 16;
 		}
 
+		//Ultralight: any of its 16 pages; Mifare One: a block of the sector opened by its key
+		static bool Reachable(byte block)
+		{
+			return selected != null && (selected.UID.Length == 7 ? block <= 15 : Sector(block) == authSector);
+		}
+
 		#region Reader
 		public static int ConnectReader()
 		{
@@ -232,10 +238,10 @@ namespace Rdpk
 
 		public static int ReadSingleBlock(byte address, byte infoFlag, byte[] UID, byte blockNum, ref byte blockSize, byte[] blockData)
 		{
-			int ret = Block15693(address, infoFlag, UID, blockNum, blockData);
+			Tag tag;
+			int ret = Block15693(address, infoFlag, UID, blockNum, blockData, out tag);
 			if (ret != 0)
 				return ret;
-			Tag tag = FindTag("ISO15693", UID);
 			Array.Copy(tag.Memory, blockNum * tag.BlockSize, blockData, 0, tag.BlockSize);
 			blockSize = (byte)tag.BlockSize;
 			return 0;
@@ -243,21 +249,22 @@ namespace Rdpk
 
 		public static int WriteSingleBlock(byte address, byte infoFlag, byte[] UID, byte blockNum, byte[] blockData)
 		{
-			int ret = Block15693(address, infoFlag, UID, blockNum, blockData);
+			Tag tag;
+			int ret = Block15693(address, infoFlag, UID, blockNum, blockData, out tag);
 			if (ret != 0)
 				return ret;
-			Tag tag = FindTag("ISO15693", UID);
 			Array.Copy(blockData, 0, tag.Memory, blockNum * tag.BlockSize, tag.BlockSize);
 			return 0;
 		}
 
 		//infoFlag's 0x04 bit asks for blocks of 8 bytes, else of 4
-		static int Block15693(byte address, byte infoFlag, byte[] UID, byte blockNum, byte[] blockData)
+		static int Block15693(byte address, byte infoFlag, byte[] UID, byte blockNum, byte[] blockData, out Tag tag)
 		{
+			tag = null;
 			int ret = Check(address, "ISO15693");
 			if (ret != 0)
 				return ret;
-			Tag tag = FindTag("ISO15693", UID);
+			tag = FindTag("ISO15693", UID);
 			if (tag == null)
 				return 0x0E;
 			if (tag.BlockSize != ((infoFlag & 0x04) != 0 ? 8 : 4) || blockData.Length < tag.BlockSize)
@@ -344,7 +351,7 @@ namespace Rdpk
 			int ret = Check(address, "ISO14443A");
 			if (ret != 0)
 				return ret;
-			if (selected == null || (selected.UID.Length == 7 ? block > 15 : Sector(block) != authSector))
+			if (!Reachable(block))
 				return Refuse(0x23, ref errorCode);
 			for (int i = 0; i < 16; i++)
 				data[i] = selected.UID.Length == 7 ? selected.Memory[(block * 4 + i) % 64] : selected.Memory[block * 16 + i];
@@ -356,7 +363,7 @@ namespace Rdpk
 			int ret = Check(address, "ISO14443A");
 			if (ret != 0)
 				return ret;
-			if (selected == null || (selected.UID.Length == 7 ? block > 15 : Sector(block) != authSector))
+			if (!Reachable(block))
 				return Refuse(0x24, ref errorCode);
 			int size = selected.UID.Length == 7 ? 4 : 16;
 			Array.Copy(data, 0, selected.Memory, block * size, size);
