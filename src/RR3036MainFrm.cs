@@ -307,6 +307,14 @@ namespace RR3036.WinCE
 			return buffer;
 		}
 
+		private bool IsHexString(String s)
+		{
+			foreach (char c in s)
+				if (!Uri.IsHexDigit(c))
+					return false;
+			return true;
+		}
+
 		private string ByteArrayToHexString(byte[] data)
 		{
 			StringBuilder sb = new StringBuilder(data.Length * 3);
@@ -520,11 +528,7 @@ namespace RR3036.WinCE
 				return;
 			} 
 
-			if (textBox15693BlockNumber.Text != "")
-			{
-				blockNum = Convert.ToByte(textBox15693BlockNumber.Text.Trim(), 10);
-			} 
-			else
+			if (!byte.TryParse(textBox15693BlockNumber.Text.Trim(), out blockNum))
 			{
 				MessageBox.Show("Incorrectness block number", "Warning");
 				return;
@@ -559,17 +563,13 @@ namespace RR3036.WinCE
 			}
 
 
-			if (textBox15693BlockNumber.Text != "")
-			{
-				blockNum = Convert.ToByte(textBox15693BlockNumber.Text.Trim(), 10);
-			} 
-			else
+			if (!byte.TryParse(textBox15693BlockNumber.Text.Trim(), out blockNum))
 			{
 				MessageBox.Show("Incorrectness block number", "Warning");
 				return;
 			}
 			blockData = new byte[ISO15693TagBlockSize];
-			if(textBox15693Data.Text.Trim().Length == ISO15693TagBlockSize*2)
+			if(textBox15693Data.Text.Trim().Length == ISO15693TagBlockSize*2 && IsHexString(textBox15693Data.Text.Trim()))
 			{
 				blockData =	HexStringToByteArray(textBox15693Data.Text.Trim());
 			} 
@@ -657,6 +657,7 @@ namespace RR3036.WinCE
             string textkey;
 			byte sectorNum;
 			byte blockAdd;
+			byte blockNum;
             byte errorCode = 0;
 			byte[] data = new byte[16];
 			if(btnConnect.Enabled)
@@ -666,16 +667,14 @@ namespace RR3036.WinCE
 			}
 			if(textBox14443AUID.Text.Length == 8) //要认证密码
 			{
-				if (textBox14443ASector.Text.Trim() != "")
-				{
-					sectorNum = Convert.ToByte(textBox14443ASector.Text.Trim(), 10);
-				}
-				else
+				if(rdbtn14443AUseKeyA.Checked) keyType = 0x00;
+				else if(rdbtn14443AUseKeyB.Checked) keyType = 0x01;
+				if (!byte.TryParse(textBox14443ASector.Text.Trim(), out sectorNum))
 				{
 					MessageBox.Show("Incorrectness sector", "Warning");
 					return;
 				}
-				if (textBox14443AKey.Text.Trim().Length == 12)
+				if (textBox14443AKey.Text.Trim().Length == 12 && IsHexString(textBox14443AKey.Text.Trim()))
 				{
 					textkey = textBox14443AKey.Text.Trim();
 				} 
@@ -693,14 +692,14 @@ namespace RR3036.WinCE
 				}
 			}
 			else sectorNum = 0;
-			if(textBox14443ABlockNum.Text.Trim() != "")
+			if(byte.TryParse(textBox14443ABlockNum.Text.Trim(), out blockNum))
 			{
 				//如果选择的扇区大于等于32则额外扇区大小为16字节 
 				// 32扇区开始每一扇区16byte,则block = 128 + (sector-32)*16 + blockNUM
 				if(sectorNum < 32) //4byte,0-31扇区
-					blockAdd = (byte)(sectorNum*4 + Convert.ToByte(textBox14443ABlockNum.Text.Trim(), 10));
+					blockAdd = (byte)(sectorNum*4 + blockNum);
 				else
-					blockAdd = (byte)(128 + (sectorNum - 32) * 16 + Convert.ToByte(textBox14443ABlockNum.Text.Trim(), 10));
+					blockAdd = (byte)(128 + (sectorNum - 32) * 16 + blockNum);
 			} 
 			else
 			{
@@ -725,6 +724,7 @@ namespace RR3036.WinCE
             string textkey;
 			byte sectorNum;
 			byte blockAdd;
+			byte blockNum;
             byte errorCode = 0;
 			byte[] data = new byte[16];
 			if(btnConnect.Enabled)
@@ -736,16 +736,12 @@ namespace RR3036.WinCE
 			{
 				if(rdbtn14443AUseKeyA.Checked) keyType = 0x00;
 				else if(rdbtn14443AUseKeyB.Checked) keyType = 0x01;
-				if (textBox14443ASector.Text.Trim() != "")
-				{
-					sectorNum = Convert.ToByte(textBox14443ASector.Text.Trim(), 10);
-				}
-				else
+				if (!byte.TryParse(textBox14443ASector.Text.Trim(), out sectorNum))
 				{
 					MessageBox.Show("Incorrectness sector", "Warning");
 					return;
 				}
-				if (textBox14443AKey.Text.Trim().Length == 12)
+				if (textBox14443AKey.Text.Trim().Length == 12 && IsHexString(textBox14443AKey.Text.Trim()))
 				{
 					textkey = textBox14443AKey.Text.Trim();
 				} 
@@ -764,14 +760,14 @@ namespace RR3036.WinCE
 				}
 			}
 			else sectorNum = 0;
-			if(textBox14443ABlockNum.Text.Trim() != "")
+			if(byte.TryParse(textBox14443ABlockNum.Text.Trim(), out blockNum))
 			{
 				//如果选择的扇区大于等于32则额外扇区大小为16字节 
 				// 32扇区开始每一扇区16byte,则block = 128 + (sector-32)*16 + blockNUM
 				if(sectorNum < 32) //4byte,0-31扇区
-					blockAdd = (byte)(sectorNum*4 + Convert.ToByte(textBox14443ABlockNum.Text.Trim(), 10));
+					blockAdd = (byte)(sectorNum*4 + blockNum);
 				else
-					blockAdd = (byte)(128 + (sectorNum - 32) * 16 + Convert.ToByte(textBox14443ABlockNum.Text.Trim(), 10));
+					blockAdd = (byte)(128 + (sectorNum - 32) * 16 + blockNum);
 			} 
 			else
 			{
@@ -779,7 +775,7 @@ namespace RR3036.WinCE
 				return;
 			}
 			//Write
-			if (textBox14443AWriteData.Text.Trim().Length == textBox14443AWriteData.MaxLength)
+			if (textBox14443AWriteData.Text.Trim().Length == textBox14443AWriteData.MaxLength && IsHexString(textBox14443AWriteData.Text.Trim()))
 			{
 				data =	HexStringToByteArray(textBox14443AWriteData.Text.Trim());
 			} 

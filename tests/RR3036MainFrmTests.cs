@@ -227,6 +227,13 @@ namespace RR3036.Tests
 			ChooseUID(TI);
 			SetText("textBox15693BlockNumber", "");
 			Assert.Equal("Incorrectness block number", Click("btn15693Read"));
+			SetText("textBox15693BlockNumber", "2a");
+			Assert.Equal("Incorrectness block number", Click("btn15693Read"));
+			SetText("textBox15693BlockNumber", "300");
+			Assert.Equal("Incorrectness block number", Click("btn15693Write"));
+			SetText("textBox15693BlockNumber", "2");
+			SetText("textBox15693Data", "0A1B2C3G");
+			Assert.Equal("Data to write error", Click("btn15693Write"));
 			SetText("textBox15693BlockNumber", "64");
 			SetText("textBox15693Data", "0A1B2C");
 			Assert.Equal("Data to write error", Click("btn15693Write"));
@@ -255,6 +262,15 @@ namespace RR3036.Tests
 			Assert.Equal("ISO14443AWrite: success ", Click("btn14443AWrite"));
 			Click("btn14443ARead");
 			Assert.Equal("FFEEDDCCBBAA99887766554433221100", TextOf("textBox14443ADataReaded"));
+			//a new key B in the trailer of sector 33 opens it for Read as for Write
+			SetText("textBox14443ABlockNum", "15");
+			SetText("textBox14443AWriteData", "FFFFFFFFFFFFFF078069112233445566");
+			Assert.Equal("ISO14443AWrite: success ", Click("btn14443AWrite"));
+			Find<RadioButton>("rdbtn14443AUseKeyB").Checked = true;
+			SetText("textBox14443AKey", "112233445566");
+			SetText("textBox14443ABlockNum", "14");
+			Assert.Equal("", Click("btn14443ARead"));
+			Assert.Equal("FFEEDDCCBBAA99887766554433221100", TextOf("textBox14443ADataReaded"));
 		}
 
 		[Fact]
@@ -272,9 +288,17 @@ namespace RR3036.Tests
 			SetText("textBox14443ABlockNum", "1");
 			SetText("textBox14443AKey", "000000000000");
 			Assert.Equal("Authentication failed", Click("btn14443ARead"));
+			SetText("textBox14443AKey", "FFFFFFFFFFFG");
+			Assert.Equal("Incorrectness Key", Click("btn14443ARead"));
 			SetText("textBox14443AKey", "FFFFFFFFFFFF");
 			SetText("textBox14443AWriteData", "00112233445566778899AABBCCDDEE");
 			Assert.Equal("Incorrectness data to write", Click("btn14443AWrite"));
+			SetText("textBox14443AWriteData", "00112233445566778899AABBCCDDEEGG");
+			Assert.Equal("Incorrectness data to write", Click("btn14443AWrite"));
+			SetText("textBox14443ABlockNum", "b");
+			Assert.Equal("Incorrectness block number", Click("btn14443AWrite"));
+			SetText("textBox14443ASector", "s");
+			Assert.Equal("Incorrectness sector", Click("btn14443ARead"));
 		}
 
 		[Fact]
