@@ -268,7 +268,7 @@ namespace RR3036.WinCE
 			}
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void btnChangeTo15693_Click(object sender, System.EventArgs e)
 		{
 			if(btnConnect.Enabled)
 			{
@@ -278,7 +278,7 @@ namespace RR3036.WinCE
 			ShowResultDialog("ChangeTo15693", RWDev.ChangeTo15693(readerAddr));
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnChangeTo14443A_Click(object sender, System.EventArgs e)
 		{
 			if(btnConnect.Enabled)
 			{
@@ -288,7 +288,7 @@ namespace RR3036.WinCE
 			ShowResultDialog("ChangeTo14443A", RWDev.ChangeTo14443A(readerAddr));
 		}
 
-		private void button3_Click(object sender, System.EventArgs e)
+		private void btnChangeTo14443B_Click(object sender, System.EventArgs e)
 		{
 			if (btnConnect.Enabled)
 			{
@@ -814,7 +814,7 @@ namespace RR3036.WinCE
 			btn14443BStopGetTag.Enabled = false;
 		}
 
-		private void button1_Click_1(object sender, System.EventArgs e)
+		private void btnClean14443BUID_Click(object sender, System.EventArgs e)
 		{
 			listBox14443BUIDList.Items.Clear();
 		}
@@ -931,7 +931,7 @@ namespace RR3036.WinCE
             this.label11 = new System.Windows.Forms.Label();
             this.label8 = new System.Windows.Forms.Label();
             this.tabPage14443BReadTag = new System.Windows.Forms.TabPage();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btnClean14443BUID = new System.Windows.Forms.Button();
             this.btn14443BStopGetTag = new System.Windows.Forms.Button();
             this.btn14443BStartGetTag = new System.Windows.Forms.Button();
             this.label13 = new System.Windows.Forms.Label();
@@ -990,7 +990,7 @@ namespace RR3036.WinCE
             this.btnChangeTo14443B.Size = new System.Drawing.Size(141, 23);
             this.btnChangeTo14443B.TabIndex = 0;
             this.btnChangeTo14443B.Text = "ChangeTo ISO14443B";
-            this.btnChangeTo14443B.Click += new System.EventHandler(this.button3_Click);
+            this.btnChangeTo14443B.Click += new System.EventHandler(this.btnChangeTo14443B_Click);
             // 
             // btnOpenRF
             // 
@@ -1008,7 +1008,7 @@ namespace RR3036.WinCE
             this.btnChangeTo14443A.Size = new System.Drawing.Size(141, 23);
             this.btnChangeTo14443A.TabIndex = 0;
             this.btnChangeTo14443A.Text = "ChangeTo ISO14443A";
-            this.btnChangeTo14443A.Click += new System.EventHandler(this.button1_Click);
+            this.btnChangeTo14443A.Click += new System.EventHandler(this.btnChangeTo14443A_Click);
             // 
             // btnChangeTo15693
             // 
@@ -1017,7 +1017,7 @@ namespace RR3036.WinCE
             this.btnChangeTo15693.Size = new System.Drawing.Size(141, 23);
             this.btnChangeTo15693.TabIndex = 0;
             this.btnChangeTo15693.Text = "ChangeTo ISO15693";
-            this.btnChangeTo15693.Click += new System.EventHandler(this.button2_Click);
+            this.btnChangeTo15693.Click += new System.EventHandler(this.btnChangeTo15693_Click);
             // 
             // btnDisconnect
             // 
@@ -1412,7 +1412,7 @@ namespace RR3036.WinCE
             // 
             // tabPage14443BReadTag
             // 
-            this.tabPage14443BReadTag.Controls.Add(this.button1);
+            this.tabPage14443BReadTag.Controls.Add(this.btnClean14443BUID);
             this.tabPage14443BReadTag.Controls.Add(this.btn14443BStopGetTag);
             this.tabPage14443BReadTag.Controls.Add(this.btn14443BStartGetTag);
             this.tabPage14443BReadTag.Controls.Add(this.label13);
@@ -1422,14 +1422,14 @@ namespace RR3036.WinCE
             this.tabPage14443BReadTag.Size = new System.Drawing.Size(230, 236);
             this.tabPage14443BReadTag.Text = "ISO14443B Mode";
             // 
-            // button1
+            // btnClean14443BUID
             // 
-            this.button1.Location = new System.Drawing.Point(142, 213);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(72, 20);
-            this.button1.TabIndex = 4;
-            this.button1.Text = "Clean";
-            this.button1.Click += new System.EventHandler(this.button1_Click_1);
+            this.btnClean14443BUID.Location = new System.Drawing.Point(142, 213);
+            this.btnClean14443BUID.Name = "btnClean14443BUID";
+            this.btnClean14443BUID.Size = new System.Drawing.Size(72, 20);
+            this.btnClean14443BUID.TabIndex = 4;
+            this.btnClean14443BUID.Text = "Clean";
+            this.btnClean14443BUID.Click += new System.EventHandler(this.btnClean14443BUID_Click);
             // 
             // btn14443BStopGetTag
             // 
@@ -1544,7 +1544,7 @@ namespace RR3036.WinCE
 		private Button btnClean15693UID;
 	    private ComboBox comboBox15693TagType;
 	    private Label label14;
-        private Button button1;
+        private Button btnClean14443BUID;
         private byte readerAddr = 0xff;		//设备地址
 		private bool fAppClose = false;
 		int fCmdRet = communicationErr;

@@ -330,7 +330,7 @@ namespace RR3036.Tests
 			ListBox list = Find<ListBox>("listBox14443BUIDList");
 			Assert.NotEqual(0, list.Items.Count);
 			Assert.Equal("11223344", list.Items[0]);
-			Click("button1");
+			Click("btnClean14443BUID");
 			Assert.Equal(0, list.Items.Count);
 		}
 		#endregion
