@@ -49,22 +49,22 @@ namespace RR3036.WinCE
 		{
 			switch (errorCode)
 			{
-				case 0x01://cmdNotSupport:
+				case cmdNotSupport:
 					return "Commands not supported";
-				case 0x02://cmdNotIdentify:
+				case cmdNotIdentify:
 					return "Unknown Command";
-				case 0x0F://unknownError:
+				case unknownError:
 					return "Unknown error";
-				case 0x10://blockError:
+				case blockError:
 					return "Appointed  block can\'t be used or does not exist";
-				case 0x11://blockLockedAndCntLock:
-				case 0x12://blockLockedAndCntWrite:
+				case blockLockedAndCntLock:
+				case blockLockedAndCntWrite:
 					return "Appointed  block is locked";
-				case 0x13://blockCntOperate:
+				case blockCntOperate:
 					return "Appointed  block can't be operated normally";
-				case 0x14://blockCntLock
+				case blockCntLock:
 					return "Appointed  block can't be locked normally";
-				case 0x04: // CMD命令下,指令无法执行
+				case cmdNotOperation:
 					return  "CMD can't execute at current";
 
 				case 0x33:  //Utralight tag anticollision failed               
@@ -125,39 +125,39 @@ namespace RR3036.WinCE
 		{
 			switch (retCode)
 			{
-				case 0x00:
+				case OK:
 					return "success";
-				case 0x01:
+				case lengthError:
 					return "Command operand length error";
-				case 0x02:
+				case operationNotSupport:
 					return "Command not supported";
-				case 0x05:
+				case RfClosed:
 					return "RF field is inactive";
-				case 0x06:
+				case EEPROM:
 					return "E2PROM operation error";
-				case 0x0A:
+				case timeOut:
 					return "InventoryScanTime overflow,no UID collected";
-				case 0x0B:
+				case moreUID:
 					return "Not all tag's UID are collected before the InventoryScanTime overflow";
-				case 0x0C:
+				case ISOError:
 					return "ISO error";
-				case 0x0E:
+				case noElectronicTag:
 					return "No Tags";
-				case 0x0F:
+				case operationError:
 					return "Operation error";
-				case 0x30:
+				case communicationErr:
 					return "Communication Error";
-				case 0x31:
+				case retCRCErr:
 					return "CRC checksummat Error";
-				case 0x32:
+				case retDataErr:
 					return "Return data error";
-				case 0x33:
+				case communicationBusy:
 					return "Communication busy";
-				case 0x04:
+				case cmdNotOperation:
 					return "CMD can't execute at current";
-				case 0x03:
+				case dataRangError:
 					return "Operation data range error";
-				case 0x37:
+				case invalidHandle:
 					return "Invalid PortHandle";
 				case 0x1f:
 					return "Work pattern error";
@@ -165,9 +165,9 @@ namespace RR3036.WinCE
 				case 0x08:
 				case 0x09:
 				case 0x0d:
-				case 0x34:
-				case 0x35:
-				case 0x36:
+				case executeCmdBusy:
+				case comPortOpened:
+				case comPortClose:
 					break;
 				default:
 					return "";
@@ -217,7 +217,7 @@ namespace RR3036.WinCE
 
 
             retCode = RWDev.ConnectReader();
-			if (retCode == 0)
+			if (retCode == OK)
 			{
                 RWDev.GetReaderInfo(ref readerAddr, firmversion, ref singleFlag, DSFIDAndUID, ref tagNum);
 				MessageBox.Show("ConnectReader success.", "Communication");
@@ -254,7 +254,7 @@ namespace RR3036.WinCE
 
 		private void btnDisconnect_Click(object sender, System.EventArgs e)
 		{
-			if (RWDev.DisconnectReader() == 0)
+			if (RWDev.DisconnectReader() == OK)
 			{
 				MessageBox.Show("DisconnectReader success.", "Communication");
 				btnConnect.Enabled = true;
@@ -383,7 +383,7 @@ namespace RR3036.WinCE
 			else //14443B ReadTag
 			{
 				fCmdRet = RWDev.ISO14443BRequestNoAFI(readerAddr, 0x01, ATQB, PUPI,  ProInf, ref inventoryLen);
-				if(fCmdRet == 0)
+				if(fCmdRet == OK)
 				{
 					listBox14443BUIDList.Items.Add(ByteArrayToHexString(PUPI));
 				}			
@@ -491,7 +491,7 @@ namespace RR3036.WinCE
 				AFI, selectUID, ref DSFID, UIDinfo, 
 				ref tagNum, ref blockLen, firmVersion, ref otherInfoLen);
 			textBox15693MaxBlock.Text = "";
-			if(fCmdRet == 0)
+			if(fCmdRet == OK)
 			{
 				GetTagInfoStr(UIDinfo[6], UIDinfo[7], ref sTmp, ref ISO15693TagBlockSize, 
 					ref blockNum, ref taginfotype);
@@ -538,7 +538,7 @@ namespace RR3036.WinCE
 			blockData = new byte[ISO15693TagBlockSize];
 			fCmdRet = RWDev.ReadSingleBlock(readerAddr,
 				infoFlag, selectUID, blockNum, ref BlockSize, blockData);
-			if(fCmdRet == 0)
+			if(fCmdRet == OK)
 			{
 				textBox15693DataReaded.Text = BlockSize.ToString("X2") + " " + ByteArrayToHexString(blockData);
 			}
@@ -610,7 +610,7 @@ namespace RR3036.WinCE
 			}
 			//请卡,检查是否有卡存在
 			fCmdRet = RWDev.ISO14443ARequest(readerAddr, inventoryFlag, TagType, ref UID_LEN);
-			if(fCmdRet != 0)
+			if(fCmdRet != OK)
 			{
 				ShowResultDialog("ISO14443ARequest", fCmdRet, UID_LEN);
 				return;
@@ -620,7 +620,7 @@ namespace RR3036.WinCE
             {
                 fCmdRet = RWDev.ISO14443AULAnticoll(readerAddr, ultraLightUID, ref UID_LEN);
                 textBox14443AUID.Text = "";
-                if (fCmdRet == 0)
+                if (fCmdRet == OK)
                     textBox14443AUID.Text = ByteArrayToHexString(ultraLightUID);
                 else
                 {
@@ -633,7 +633,7 @@ namespace RR3036.WinCE
                 //防碰撞
                 fCmdRet = RWDev.ISO14443AAnticoll(readerAddr, mifareUID, ref UID_LEN);
                 textBox14443AUID.Text = "";
-                if (fCmdRet == 0)
+                if (fCmdRet == OK)
                     textBox14443AUID.Text = ByteArrayToHexString(mifareUID);
                 else
                 {
@@ -643,7 +643,7 @@ namespace RR3036.WinCE
 
                 //选卡
                 fCmdRet = RWDev.ISO14443ASelect(readerAddr, mifareUID, ref tagSelect, ref UID_LEN);
-                if (fCmdRet != 0)
+                if (fCmdRet != OK)
                 {
                     ShowResultDialog("ISO14443ASelect", fCmdRet, UID_LEN);
                 }
@@ -685,7 +685,7 @@ namespace RR3036.WinCE
 				}
 				key = HexStringToByteArray(textkey);
                 fCmdRet = RWDev.ISO14443AAuthKey(readerAddr, keyType, sectorNum, key, ref errorCode);
-				if(fCmdRet != 0)
+				if(fCmdRet != OK)
 				{
 					MessageBox.Show("Authentication failed", "Warning");
 					return;
@@ -709,7 +709,7 @@ namespace RR3036.WinCE
 			//Read
             fCmdRet = RWDev.ISO14443ARead(readerAddr, blockAdd, data, ref errorCode);
 			textBox14443ADataReaded.Text = "";
-			if(fCmdRet != 0) 
+			if(fCmdRet != OK) 
 			{
                 ShowResultDialog("ISO14443A read", fCmdRet, errorCode);
 				return;
@@ -753,7 +753,7 @@ namespace RR3036.WinCE
                 
 				key = HexStringToByteArray(textkey);
                 fCmdRet = RWDev.ISO14443AAuthKey(readerAddr, keyType, sectorNum, key, ref errorCode);
-				if(fCmdRet != 0)
+				if(fCmdRet != OK)
 				{
 					ShowResultDialog("Authentication", fCmdRet, errorCode);
 					return;
